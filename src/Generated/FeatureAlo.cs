@@ -12,10 +12,10 @@ internal class MemoryBankPoller : AloScript
 
     protected override void ReadEnabledDevice(NetworkLayout.NetworkNode node)
     {
-        base.ReadMemoryBank((ushort)p.bl(5), (byte)p.bl(4), (byte)p.bl(0), new System.Action<CommLayerInterface.CommunicationMessage>(ReadValueMessage), node);
+        base.ReadMemoryBank((ushort)p.bl(5), (byte)p.bl(4), (byte)p.bl(0), new System.Action<CommLayerInterface.CommunicationMessage>(ReadEnabledMessage), node);
     }
 
-    protected override void HandleFlagResponse(CommLayerInterface.CommunicationMessage message)
+    protected override void ReadEnabledMessage(CommLayerInterface.CommunicationMessage message)
     {
         byte flag = message.Data[p.bl(1)];
         AddEnabledRow(flag == p.bl(0));
@@ -23,10 +23,10 @@ internal class MemoryBankPoller : AloScript
 
     protected override void ReadValueDevice(NetworkLayout.NetworkNode node)
     {
-        base.ReadMemoryBank((ushort)p.bl(5), (byte)p.bl(6), (byte)p.bl(0), new System.Action<CommLayerInterface.CommunicationMessage>(ReadEnabledMessage), node);
+        base.ReadMemoryBank((ushort)p.bl(5), (byte)p.bl(6), (byte)p.bl(0), new System.Action<CommLayerInterface.CommunicationMessage>(ReadValueMessage), node);
     }
 
-    protected override void __n5af0acca57065538ce20fc86(CommLayerInterface.CommunicationMessage message)
+    protected override void ReadValueMessage(CommLayerInterface.CommunicationMessage message)
     {
         byte value = message.Data[p.bl(1)];
         AddValueRow((int)value);

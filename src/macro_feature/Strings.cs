@@ -1,0 +1,7 @@
+namespace FeatureAlo
+{
+    internal static class Strings
+    {
+        internal static string LocalizedString => "ALO level";
+    }
+}
