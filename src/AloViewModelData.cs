@@ -25,9 +25,9 @@ namespace FeatureAlo
         {
             InitializeParameterDictionary();
             _enabled = false;
-            ((Parameter<int>)base.Parameters[ParameterKeys.ValueKey]).Min = 0;
-            ((Parameter<int>)base.Parameters[ParameterKeys.ValueKey]).Max = 100;
-            ((Parameter<int>)base.Parameters[ParameterKeys.ValueKey]).Value = 100;
+            AloValue.Min = 0;
+            AloValue.Max = 100;
+            AloValue.Value = 100;
         }
 
         private AloViewModelData(AloViewModelData model)

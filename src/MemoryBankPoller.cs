@@ -12,7 +12,7 @@ internal class MemoryBankPoller : AloScript
 
     protected override void ReadEnabledDevice(NetworkLayout.NetworkNode node)
     {
-        base.ReadMemoryBank((ushort)p.bl(5), (byte)p.bl(4), (byte)p.bl(0), new System.Action<CommLayerInterface.CommunicationMessage>(ReadEnabledMessage), node);
+        base.ReadMemoryBank((ushort)p.bl(5), (byte)p.bl(4), (byte)p.bl(0), ReadEnabledMessage, node);
     }
 
     protected override void ReadEnabledMessage(CommLayerInterface.CommunicationMessage message)
@@ -23,13 +23,13 @@ internal class MemoryBankPoller : AloScript
 
     protected override void ReadValueDevice(NetworkLayout.NetworkNode node)
     {
-        base.ReadMemoryBank((ushort)p.bl(5), (byte)p.bl(6), (byte)p.bl(0), new System.Action<CommLayerInterface.CommunicationMessage>(ReadValueMessage), node);
+        base.ReadMemoryBank((ushort)p.bl(5), (byte)p.bl(6), (byte)p.bl(0), ReadValueMessage, node);
     }
 
     protected override void ReadValueMessage(CommLayerInterface.CommunicationMessage message)
     {
         byte value = message.Data[p.bl(1)];
-        AddValueRow((int)value);
+        AddValueRow(value);
     }
 
     protected override void WriteConfigDevice(bool enabled, int value, NetworkLayout.NetworkNode node)
@@ -37,7 +37,7 @@ internal class MemoryBankPoller : AloScript
         byte[] data = new byte[p.bl(2)];
         data[p.bl(1)] = System.Convert.ToByte(enabled);
         data[p.bl(0)] = (byte)value;
-        System.Array.Reverse((System.Array)data);
+        System.Array.Reverse(data);
         base.WriteCommandEntry((ushort)p.bl(7), (byte)p.bl(8), data, node, p.bl(0) != 0);
     }
 }

@@ -10,13 +10,13 @@ internal class TagMemoryWriter : MemoryBankPoller
 
     protected override void WriteConfigDevice(bool enabled, int value, NetworkNode node)
     {
-        byte[] data = new byte[7 - 5];
+        byte[] data = new byte[2];
 
         data[1] = Convert.ToByte(enabled);
         data[0] = (byte)value;
 
-        UnlockMemoryBank(((ushort)0x0005), node);
-        WriteMemoryBank(((ushort)0x0005), ((byte)0x0004), data, node);
-        LockMemoryBank(((ushort)0x0005), node);
+        UnlockMemoryBank(0x0005, node);
+        WriteMemoryBank(0x0005, 0x0004, data, node);
+        LockMemoryBank(0x0005, node);
     }
 }
