@@ -44,7 +44,7 @@ namespace FeatureAlo
 
         public override bool EqualsViewModelFromDevice(FeatureViewModel other, bool compareEnable, bool compareConfiguration)
         {
-            if (!(other is AloViewModelData aloViewModelData))
+            if (!(other is AloViewModelData))
             {
                 return false;
             }

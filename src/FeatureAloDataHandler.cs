@@ -25,7 +25,7 @@ internal class AloDataHandler : FeatureDataHandlerBase, IFileDataHandler
     public FeatureData GetFeatureData(bool allowSaving)
     {
         DataTable dataTable = null;
-        FeatureItemData value = null;
+        FeatureItemData itemData = null;
         FeatureData featureData = new FeatureData(base.FeatureId, base.Model.FeatureIdExtension, base.Model.FeatureVersion);
         if (!base.Model.IsValid)
         {
@@ -33,26 +33,26 @@ internal class AloDataHandler : FeatureDataHandlerBase, IFileDataHandler
             base.InvokeErrorMessage(message, null);
             return featureData;
         }
-        DataTable dataTable2 = new DataTable(FeatureSet.Alo.Value);
-        dataTable2.Columns.Add(FeatureSet.Alo.Value, typeof(int));
-        value = new FeatureItemData();
-        value.ItemName = FeatureSet.Alo.Value;
-        value.FeatureData = dataTable2;
-        dataTable2.Rows.Add(Model.AloValue.Value);
-        featureData.ItemData.Add(value.ItemName, value);
+        DataTable valueTable = new DataTable(FeatureSet.Alo.Value);
+        valueTable.Columns.Add(FeatureSet.Alo.Value, typeof(int));
+        itemData = new FeatureItemData();
+        itemData.ItemName = FeatureSet.Alo.Value;
+        itemData.FeatureData = valueTable;
+        valueTable.Rows.Add(Model.AloValue.Value);
+        featureData.ItemData.Add(itemData.ItemName, itemData);
         dataTable = new DataTable(FeatureSet.Alo.Enabled);
         dataTable.Columns.Add(FeatureSet.Alo.Enabled, typeof(bool));
-        value = new FeatureItemData();
-        value.ItemName = FeatureSet.Alo.Enabled;
-        value.FeatureData = dataTable;
+        itemData = new FeatureItemData();
+        itemData.ItemName = FeatureSet.Alo.Enabled;
+        itemData.FeatureData = dataTable;
         dataTable.Rows.Add(Model.FeatureEnabled);
-        featureData.ItemData.Add(value.ItemName, value);
+        featureData.ItemData.Add(itemData.ItemName, itemData);
         return featureData;
     }
 
     public FeatureViewModel SetFeatureData(FeatureData data, bool allowLoadingEnabled, bool allowLoadingConfiguration)
     {
-        FeatureItemData value = null;
+        FeatureItemData itemData = null;
         if (!data.ItemData.ContainsKey(FeatureSet.Alo.Enabled) || !data.ItemData.ContainsKey(FeatureSet.Alo.Value))
         {
             string message = string.Format(FeatureGenericStrings.DataHandler_Error_WhileLoadingFeatureValues, base.FeatureId);
@@ -60,10 +60,10 @@ internal class AloDataHandler : FeatureDataHandlerBase, IFileDataHandler
             return null;
         }
         AloViewModelData aloViewModelData = (AloViewModelData)base.Model.Clone();
-        value = data.ItemData[FeatureSet.Alo.Value];
-        aloViewModelData.AloValue.Value = (int)value.FeatureData.Rows[0][FeatureSet.Alo.Value];
-        value = data.ItemData[FeatureSet.Alo.Enabled];
-        aloViewModelData.FeatureEnabled = (bool)value.FeatureData.Rows[0][FeatureSet.Alo.Enabled];
+        itemData = data.ItemData[FeatureSet.Alo.Value];
+        aloViewModelData.AloValue.Value = (int)itemData.FeatureData.Rows[0][FeatureSet.Alo.Value];
+        itemData = data.ItemData[FeatureSet.Alo.Enabled];
+        aloViewModelData.FeatureEnabled = (bool)itemData.FeatureData.Rows[0][FeatureSet.Alo.Enabled];
         aloViewModelData.Validate();
         return aloViewModelData;
     }

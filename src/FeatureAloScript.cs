@@ -15,9 +15,9 @@ internal abstract class AloScript : FeatureScript
         : base(commManager, (CancellationToken)null)
     {
         DataTable dataTable = new DataTable(FeatureSet.Alo.FeatureId);
-        DataTable dataTable2 = new DataTable(FeatureSet.Alo.FeatureId);
-        dataTable2.Columns.Add(FeatureSet.Alo.Enabled, typeof(bool));
-        base.FeatureData.Add(FeatureSet.Alo.Enabled, dataTable2);
+        DataTable enabledTable = new DataTable(FeatureSet.Alo.FeatureId);
+        enabledTable.Columns.Add(FeatureSet.Alo.Enabled, typeof(bool));
+        base.FeatureData.Add(FeatureSet.Alo.Enabled, enabledTable);
         dataTable.Columns.Add(FeatureSet.Alo.Value, typeof(int));
         base.FeatureData.Add(FeatureSet.Alo.Value, dataTable);
     }
